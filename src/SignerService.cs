@@ -1,0 +1,98 @@
+using System.Net;
+using System.ServiceModel;
+using System;
+using System.ServiceModel.Dispatcher;
+using Microsoft.CSharp;
+using System.CodeDom.Compiler;
+using System.Web.Script.Serialization;
+using System.ServiceModel.Activation;
+using System.IO;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+
+
+namespace RestWCFServiceLibrary
+{
+    [ServiceBehavior]
+    public class SignerService : ISignerSvc
+    {
+        private dynamic CreateSignerClass()
+        {
+            var type = Type.GetTypeFromProgID("WebClientSigner.Signer");
+            return Activator.CreateInstance(type);
+        }
+
+        public SelectedCertNoResult GetCertNumber()
+        {
+
+           string result = ""; 
+           dynamic SignerObject = CreateSignerClass();
+           try
+		   { 
+                result = SignerObject.GetCertNumber();
+		   }
+		   finally
+		   {
+		     Marshal.ReleaseComObject(SignerObject);
+		   }  
+            SelectedCertNoResult rez = new SelectedCertNoResult(result);    
+            return rez;
+        }
+
+        public SignResult SignText(SignTextData data)
+        {
+            SignResult result = new SignResult();
+            dynamic SignerObject = CreateSignerClass();
+            try
+            {
+                dynamic SignedMessage = SignerObject.SignText(data.text, data.certNo);
+                SignedMessage = SignedMessage.Remove(0, 1);
+                SignedMessage = SignedMessage.Remove(SignedMessage.Length-1,1);
+
+                JavaScriptSerializer jsonSerializer = new JavaScriptSerializer();
+                result = (SignResult)jsonSerializer.Deserialize<SignResult>(SignedMessage);
+
+            }
+             catch (Exception e) {
+                 result.sign = "";
+                 result.error = e.Message;  ;    
+            }
+            finally
+            {
+                Marshal.ReleaseComObject(SignerObject);
+            }  
+            return result;
+        }
+
+        public SignResult SignFile(SignFileData data)
+        {
+            SignResult result = new SignResult();
+            dynamic SignerObject = CreateSignerClass();
+            try {
+                string fileName = Path.GetTempFileName();
+                string url = data.url.StartsWith("http://") ? data.url : "http://" + data.url;
+                url = url + "&secure=0";
+                using (WebClient client = new WebClient())
+                {
+                    client.DownloadFile(new Uri(url), fileName);
+                }
+                dynamic SignedMessage = SignerObject.SignFile(fileName, data.certNo, 0);
+                SignedMessage = SignedMessage.Remove(0, 1);
+                SignedMessage = SignedMessage.Remove(SignedMessage.Length-1,1);
+        
+                JavaScriptSerializer jsonSerializer = new JavaScriptSerializer();
+                result = (SignResult)jsonSerializer.Deserialize<SignResult>(SignedMessage);
+                File.Delete(fileName);    
+            }
+           catch (Exception e) {
+                result.sign = "";
+                result.error = e.Message;  ;    
+            }
+            finally
+            {
+                Marshal.ReleaseComObject(SignerObject);
+            }
+            return result;
+        }
+    }
+}
