@@ -111,4 +111,67 @@ namespace RestWCFServiceLibrary
         CompositeType test(CompositeType data);
     }
 
+    [ServiceContract]
+    public interface ISignerSvc
+    {
+        [WebInvoke(Method = "GET",
+            ResponseFormat = WebMessageFormat.Json,
+            UriTemplate = "GetCertNumber")]
+        [OperationContract]
+        SelectedCertNoResult GetCertNumber();
+
+        [WebInvoke(Method = "POST",
+            ResponseFormat = WebMessageFormat.Json,
+            RequestFormat = WebMessageFormat.Json,
+            UriTemplate = "SignText")]
+        [OperationContract]
+        SignResult SignText(SignTextData data);
+
+        [WebInvoke(Method = "POST",
+            ResponseFormat = WebMessageFormat.Json,
+            RequestFormat = WebMessageFormat.Json,
+            UriTemplate = "SignFile")]
+        [OperationContract]
+        SignResult SignFile(SignFileData data);
+    }
+
+    [DataContract]
+    public class SelectedCertNoResult
+    {
+        string _certNo;
+
+        public SelectedCertNoResult(string certNo)
+        {
+            _certNo = certNo;
+        }
+
+        [DataMember]
+        public string certNo
+        {
+            get { return _certNo; }
+            set { _certNo = value; }
+        }
+    }
+
+    [DataContract]
+    public class CompositeType
+    {
+        bool _boolValue;
+        string _stringValue;
+
+        [DataMember]
+        public bool BoolValue
+        {
+            get { return _boolValue; }
+            set { _boolValue = value; }
+        }
+
+        [DataMember]
+        public string StringValue
+        {
+            get { return _stringValue; }
+            set { _stringValue = value; }
+        }
+    }
+
 }
