@@ -18,8 +18,7 @@ namespace RestWCFServiceLibrary
     {
         private dynamic CreateSignerClass()
         {
-            var type = Type.GetTypeFromProgID("WebClientSigner.Signer");
-            return Activator.CreateInstance(type);
+            return Microsoft.VisualBasic.Interaction.CreateObject("WebClientSigner.Signer");
         }
 
         public SelectedCertNoResult GetCertNumber()
@@ -33,7 +32,7 @@ namespace RestWCFServiceLibrary
 		   }
 		   finally
 		   {
-		     Marshal.ReleaseComObject(SignerObject);
+		     if (Marshal.IsComObject(SignerObject)) Marshal.ReleaseComObject(SignerObject);
 		   }  
             SelectedCertNoResult rez = new SelectedCertNoResult(result);    
             return rez;
@@ -59,7 +58,7 @@ namespace RestWCFServiceLibrary
             }
             finally
             {
-                Marshal.ReleaseComObject(SignerObject);
+                if (Marshal.IsComObject(SignerObject)) Marshal.ReleaseComObject(SignerObject);
             }  
             return result;
         }
@@ -90,7 +89,7 @@ namespace RestWCFServiceLibrary
             }
             finally
             {
-                Marshal.ReleaseComObject(SignerObject);
+                if (Marshal.IsComObject(SignerObject)) Marshal.ReleaseComObject(SignerObject);
             }
             return result;
         }
