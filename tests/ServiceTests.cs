@@ -5,6 +5,7 @@ using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.ServiceModel.Web;
 using System.Text;
+using System.Threading.Tasks;
 using System.Web.Script.Serialization;
 using RestWCFServiceLibrary;
 using Xunit;
@@ -82,7 +83,7 @@ public class ServiceTests
     }
 
     [Fact]
-    public void SignFileSignsTheDownloadedFile()
+    public async Task SignFileSignsTheDownloadedFile()
     {
         var certNo = CertNo();
         var body = Encoding.UTF8.GetBytes("file body");
@@ -96,7 +97,7 @@ public class ServiceTests
         });
         var result = Sign("SignFile", new { url = "localhost:8092/doc?id=1", certNo });
         listener.Stop();
-        Assert.Equal("?id=1&secure=0", query.Result);
+        Assert.Equal("?id=1&secure=0", await query);
         AssertSigned(result, certNo, body);
     }
 
