@@ -66,10 +66,10 @@ namespace RestWCFServiceLibrary
         public SignResult SignFile(SignFileData data)
         {
             SignResult result = new SignResult();
+            string fileName = Path.GetTempFileName();
             dynamic SignerObject = CreateSignerClass();
             try {
-                string fileName = Path.GetTempFileName();
-                string url = data.url.StartsWith("http://") ? data.url : "http://" + data.url;
+                string url = data.url.StartsWith("http://") || data.url.StartsWith("https://") ? data.url : "http://" + data.url;
                 url = url + "&secure=0";
                 using (WebClient client = new WebClient())
                 {
@@ -81,7 +81,6 @@ namespace RestWCFServiceLibrary
         
                 JavaScriptSerializer jsonSerializer = new JavaScriptSerializer();
                 result = (SignResult)jsonSerializer.Deserialize<SignResult>(SignedMessage);
-                File.Delete(fileName);    
             }
            catch (Exception e) {
                 result.sign = "";
@@ -89,6 +88,7 @@ namespace RestWCFServiceLibrary
             }
             finally
             {
+                File.Delete(fileName);    
                 if (Marshal.IsComObject(SignerObject)) Marshal.ReleaseComObject(SignerObject);
             }
             return result;

@@ -104,8 +104,8 @@ public class ServiceTests
     [Fact]
     public void SignFileAnswersTheDownloadError()
     {
-        var expected = Assert.Throws<WebException>(() => new WebClient().DownloadData("http://localhost:1/doc?id=1&secure=0"));
-        var result = Sign("SignFile", new { url = "localhost:1/doc?id=1", certNo = CertNo() });
+        var expected = Assert.Throws<WebException>(() => new WebClient().DownloadData("https://localhost:1/doc?id=1&secure=0"));
+        var result = Sign("SignFile", new { url = "https://localhost:1/doc?id=1", certNo = CertNo() });
         Assert.Equal("", result["sign"]);
         Assert.Equal(expected.Message, result["error"]);
     }
