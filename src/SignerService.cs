@@ -34,8 +34,7 @@ namespace RestWCFServiceLibrary
 		   {
 		     if (Marshal.IsComObject(SignerObject)) Marshal.ReleaseComObject(SignerObject);
 		   }  
-            SelectedCertNoResult rez = new SelectedCertNoResult(result);    
-            return rez;
+            return new SelectedCertNoResult(result);
         }
 
         public SignResult SignText(SignTextData data)
@@ -49,12 +48,12 @@ namespace RestWCFServiceLibrary
                 SignedMessage = SignedMessage.Remove(SignedMessage.Length-1,1);
 
                 JavaScriptSerializer jsonSerializer = new JavaScriptSerializer();
-                result = (SignResult)jsonSerializer.Deserialize<SignResult>(SignedMessage);
+                result = jsonSerializer.Deserialize<SignResult>(SignedMessage);
 
             }
              catch (Exception e) {
                  result.sign = "";
-                 result.error = e.Message;  ;    
+                 result.error = e.Message;    
             }
             finally
             {
@@ -80,11 +79,11 @@ namespace RestWCFServiceLibrary
                 SignedMessage = SignedMessage.Remove(SignedMessage.Length-1,1);
         
                 JavaScriptSerializer jsonSerializer = new JavaScriptSerializer();
-                result = (SignResult)jsonSerializer.Deserialize<SignResult>(SignedMessage);
+                result = jsonSerializer.Deserialize<SignResult>(SignedMessage);
             }
            catch (Exception e) {
                 result.sign = "";
-                result.error = e.Message;  ;    
+                result.error = e.Message;    
             }
             finally
             {
